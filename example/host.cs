@@ -31,12 +31,16 @@ public class host
 		maincamera = make("Main Camera", null);
 		maincamera.transform.position = new Vector3(0, 0, -10);
 		figure = make("figure", null);
+		figure.AddComponent<Animator>();
+		var control = figure.AddComponent<figurecontrol>();
 		for (var i = 1; i <= 7; i++) make("suit" + i, figure).AddComponent<SkinnedMeshRenderer>();
 		for (var i = 1; i <= 14; i++) make("hair" + i, figure).AddComponent<SkinnedMeshRenderer>();
 		body = make("body", figure);
 		body.AddComponent<SkinnedMeshRenderer>().materials = new[] { new Material(), new Material() };
 		cap = make("cap", figure);
 		cap.AddComponent<MeshRenderer>();
+		cap.AddComponent<Animator>();
+		cap.AddComponent<capcontrol>();
 		glass = make("glass", figure);
 		glass.AddComponent<MeshRenderer>();
 		sun = make("sun", null);
@@ -54,6 +58,7 @@ public class host
 		script.body = body;
 		script.suitlist = new List<GameObject>();
 		script.matlist = new List<Material>();
+		control.uicam = script;
 	}
 
 	public virtual void run(string line)
@@ -112,6 +117,10 @@ public class host
 		s.WriteLine("shown " + string.Join(" ", shown));
 		var colour = figure.transform.GetChild(0).GetComponent<Renderer>().material.GetColor("_Color");
 		s.WriteLine("colour " + colour.r + " " + colour.g + " " + colour.b);
+		foreach (var o in new[] { figure, cap }) {
+			var parameters = o.GetComponent<Animator>().parameters.OrderBy(p => p.Key).Select(p => p.Key + "=" + p.Value);
+			s.WriteLine("animator " + o.name + " " + string.Join(" ", parameters));
+		}
 		return s.ToString();
 	}
 

@@ -80,6 +80,15 @@ namespace UnityEngine
 		public float intensity;
 	}
 
+	public class Animator : Behaviour
+	{
+		public Dictionary<string, object> parameters = new Dictionary<string, object>();
+		public void SetInteger(string name, int value) => parameters[name] = value;
+		public void SetFloat(string name, float value) => parameters[name] = value;
+		public void SetBool(string name, bool value) => parameters[name] = value;
+		public void SetTrigger(string name) => parameters[name] = true;
+	}
+
 	public class Renderer : Component
 	{
 		public bool enabled = true;
