@@ -130,9 +130,8 @@ public class uicamera : UnityEngine.MonoBehaviour
 	
 	public virtual IEnumerator Start()
 	{
-		bool y = true;
 		isadult =true;
-		if(isadult == y){
+		if(isadult){
 			motiontotal =9 ;
 			hairtotal =14 ;
 			suittotal =7;	
@@ -341,24 +340,23 @@ public class uicamera : UnityEngine.MonoBehaviour
 
 	public virtual void Update()
 	{
-		bool cb = true;
 		navelx = (xpole + maincamera.transform.position.x)*xpitch;
 		navely = (8.75f + maincamera.transform.position.y)*ypitch;
 		navelw = 200*per_y;
 		navelh = 800*per_y;
 
 		viewdist = Vector3.Distance(transform.position,maincamera.transform.position);
-		if(Input.GetKeyDown(KeyCode.UpArrow) ==cb) boolup = true;
-		if(Input.GetKeyUp(KeyCode.UpArrow) ==cb) boolup = false;
+		if(Input.GetKeyDown(KeyCode.UpArrow)) boolup = true;
+		if(Input.GetKeyUp(KeyCode.UpArrow)) boolup = false;
 		
-		if(Input.GetKeyDown(KeyCode.DownArrow) ==cb) booldown = true;
-		if(Input.GetKeyUp(KeyCode.DownArrow) ==cb) booldown = false;
+		if(Input.GetKeyDown(KeyCode.DownArrow)) booldown = true;
+		if(Input.GetKeyUp(KeyCode.DownArrow)) booldown = false;
 		
-		if(Input.GetKeyDown(KeyCode.LeftArrow) ==cb) boolleft = true;
-		if(Input.GetKeyUp(KeyCode.LeftArrow) ==cb) boolleft = false;
+		if(Input.GetKeyDown(KeyCode.LeftArrow)) boolleft = true;
+		if(Input.GetKeyUp(KeyCode.LeftArrow)) boolleft = false;
 		
-		if(Input.GetKeyDown(KeyCode.RightArrow) ==cb) boolright = true;
-		if(Input.GetKeyUp(KeyCode.RightArrow) ==cb) boolright = false;
+		if(Input.GetKeyDown(KeyCode.RightArrow)) boolright = true;
+		if(Input.GetKeyUp(KeyCode.RightArrow)) boolright = false;
 		
 		if (Input.mousePosition.x > navelx - navelw/2 && Input.mousePosition.x < navelx + navelw/2  && hh - Input.mousePosition.y > navely - navelh/2 && hh - Input.mousePosition.y < navely + navelh/2) {
 			innavel = true;
@@ -385,24 +383,24 @@ public class uicamera : UnityEngine.MonoBehaviour
 			}
 			
 			
-			if (Input.GetMouseButtonDown(1) ) if(boolmenu ==cb) menuclose(); else menuopen();
-			if(boolmenu != true)
+			if (Input.GetMouseButtonDown(1) ) if(boolmenu) menuclose(); else menuopen();
+			if(!boolmenu)
 			{
 				flagsbutton.alpha = 1;
 				infoicon.alpha = 0;
 				infotext.alpha = 0;
 			}
 			
-			if(boolup == cb && sunset.intensity >= 3.1f ==false) sunset.intensity = sunset.intensity + 0.01f;
-			if(booldown == cb && sunset.intensity <= 0.1f ==false) sunset.intensity = sunset.intensity - 0.01f;
+			if(boolup && sunset.intensity >= 3.1f ==false) sunset.intensity = sunset.intensity + 0.01f;
+			if(booldown && sunset.intensity <= 0.1f ==false) sunset.intensity = sunset.intensity - 0.01f;
 			
-			if(boolleft == cb){
+			if(boolleft){
 				float pa = figure.transform.localEulerAngles.y +1;
 				Vector3 pb = figure.transform.localEulerAngles;
 				pb.y = pa;
 				figure.transform.localEulerAngles = pb;
 			}
-			if(boolright == cb){
+			if(boolright){
 				float pc = figure.transform.localEulerAngles.y  -1;
 				Vector3 pd = figure.transform.localEulerAngles;
 				pd.y = pc;
@@ -611,17 +609,16 @@ public class uicamera : UnityEngine.MonoBehaviour
 	}
 	
 	public virtual void setsuit(int num){
-		bool suh = true;
 		suitattack = suitattack+1;
 		Debug.Log("SA : " + suitattack);
-		if(suitattack > 10 && suitbug != suh){
+		if(suitattack > 10 && !suitbug){
 			suitbug = true;
 			var sy = 0; while(sy < suitlist.Count ) { {
 				suitlist[sy].GetComponent<SkinnedMeshRenderer>().enabled = false;
 			}; sy++; }
 			bugon();
 		}
-		if(suitbug != suh){
+		if(!suitbug){
 			if(suitnumber-1 <  suitlimit  ){
 				var su = 0; while(su < suitlist.Count ) { {
 					suitlist[su].GetComponent<SkinnedMeshRenderer>().enabled = false;
