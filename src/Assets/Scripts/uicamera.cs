@@ -361,7 +361,7 @@ public class uicamera : UnityEngine.MonoBehaviour
 		if (Input.mousePosition.x > navelx - navelw/2 && Input.mousePosition.x < navelx + navelw/2  && hh - Input.mousePosition.y > navely - navelh/2 && hh - Input.mousePosition.y < navely + navelh/2) {
 			innavel = true;
 			
-			if(Input.GetAxis("Fire3") <= 0.5f == false)
+			if(Input.GetAxis("Fire3") > 0.5f)
 			{
 				float px = xpole*-1 + Input.mousePosition.x/xpitch;
 				Vector3 q = maincamera.transform.position;
@@ -377,8 +377,8 @@ public class uicamera : UnityEngine.MonoBehaviour
 			if(Input.GetAxis("Mouse ScrollWheel") != 0 )
 			{
 				figurescale = figurescale + Input.GetAxis("Mouse ScrollWheel")/12 ;
-				if(figurescale >= 0.85f == false)	figurescale = 0.85f;
-				if(figurescale <= 1.23f == false)	figurescale = 1.23f;
+				if(figurescale < 0.85f)	figurescale = 0.85f;
+				if(figurescale > 1.23f)	figurescale = 1.23f;
 				figure.transform.localScale = new Vector3(figurescale,figurescale,figurescale);
 			}
 			
@@ -391,8 +391,8 @@ public class uicamera : UnityEngine.MonoBehaviour
 				infotext.alpha = 0;
 			}
 			
-			if(boolup && sunset.intensity >= 3.1f ==false) sunset.intensity = sunset.intensity + 0.01f;
-			if(booldown && sunset.intensity <= 0.1f ==false) sunset.intensity = sunset.intensity - 0.01f;
+			if(boolup && sunset.intensity < 3.1f) sunset.intensity = sunset.intensity + 0.01f;
+			if(booldown && sunset.intensity > 0.1f) sunset.intensity = sunset.intensity - 0.01f;
 			
 			if(boolleft){
 				float pa = figure.transform.localEulerAngles.y +1;
@@ -418,7 +418,7 @@ public class uicamera : UnityEngine.MonoBehaviour
 		
 		
 		
-		if(0.3f >= Mathf.Abs(Input.GetAxis("Mouse X"))+Mathf.Abs(Input.GetAxis("Mouse Y")) == false) {
+		if(Mathf.Abs(Input.GetAxis("Mouse X"))+Mathf.Abs(Input.GetAxis("Mouse Y")) > 0.3f) {
 			distx = (navelx - Input.mousePosition.x) *(2-per_x) ;
 			disty = (navely - Input.mousePosition.y) *(2-per_y);
 			float pointterm = Mathf.Round(Mathf.Abs(Input.GetAxis("Mouse X"))+Mathf.Abs(Input.GetAxis("Mouse Y")));
@@ -821,7 +821,7 @@ public class uicamera : UnityEngine.MonoBehaviour
 	public virtual void clicksound(string namae) {
 		AudioClip sound = null;
 		var viewdistvol = 0.15f + viewdist/20;
-		if(namae.ToString() == "rollover" &&  flagsbutton.alpha == 0 && Input.GetAxis("Fire3") >= 0.5f == false) {
+		if(namae.ToString() == "rollover" &&  flagsbutton.alpha == 0 && Input.GetAxis("Fire3") < 0.5f) {
 			var cidx = Random.Range(0,7);
 			sound = Resources.Load("sound/tak"+cidx.ToString())  as AudioClip;
 		}else{
@@ -840,7 +840,7 @@ public class uicamera : UnityEngine.MonoBehaviour
 	
 	public virtual void touchsound(string namae) {
 		
-		if(Input.GetAxis("Fire3") >= 0.5f == false) {
+		if(Input.GetAxis("Fire3") < 0.5f) {
 			AudioClip sound = null;
 			var viewdistvol = 0.15f + viewdist/20;
 			int cidx = 0; 
@@ -874,12 +874,12 @@ public class uicamera : UnityEngine.MonoBehaviour
 		if(rgb=="g")	rgb_g = ow;
 		if(rgb=="b")	rgb_b = ow;
 		
-		if(rgb_r >= 0.1f == false)rgb_r = 0.1f;
-		if(rgb_r <= 0.9f == false)rgb_r = 0.9f;
-		if(rgb_g >= 0.1f == false)rgb_g = 0.1f;
-		if(rgb_g <= 0.9f == false)rgb_g = 0.9f;
-		if(rgb_b >= 0.1f == false)rgb_b = 0.1f;
-		if(rgb_b <= 0.9f == false)rgb_b = 0.9f;
+		if(rgb_r < 0.1f)rgb_r = 0.1f;
+		if(rgb_r > 0.9f)rgb_r = 0.9f;
+		if(rgb_g < 0.1f)rgb_g = 0.1f;
+		if(rgb_g > 0.9f)rgb_g = 0.9f;
+		if(rgb_b < 0.1f)rgb_b = 0.1f;
+		if(rgb_b > 0.9f)rgb_b = 0.9f;
 		
 		var oi = new Vector4(rgb_r, rgb_g, rgb_b, 1);
 		
