@@ -821,11 +821,11 @@ public class uicamera : UnityEngine.MonoBehaviour
 	public virtual void clicksound(string namae) {
 		AudioClip sound = null;
 		var viewdistvol = 0.15f + viewdist/20;
-		if(namae.ToString() == "rollover" &&  flagsbutton.alpha == 0 && Input.GetAxis("Fire3") < 0.5f) {
+		if(namae == "rollover" &&  flagsbutton.alpha == 0 && Input.GetAxis("Fire3") < 0.5f) {
 			var cidx = Random.Range(0,7);
 			sound = Resources.Load("sound/tak"+cidx.ToString())  as AudioClip;
 		}else{
-			sound = Resources.Load("sound/mouse_"+namae.ToString()) as AudioClip;
+			sound = Resources.Load("sound/mouse_"+namae) as AudioClip;
 		}
 		if(sound != null){
 			AudioSource.PlayClipAtPoint(sound,transform.position,viewdistvol);
@@ -844,10 +844,10 @@ public class uicamera : UnityEngine.MonoBehaviour
 			AudioClip sound = null;
 			var viewdistvol = 0.15f + viewdist/20;
 			int cidx = 0; 
-			if(namae.ToString() == "huk") cidx = Random.Range(1,5);
-			if(namae.ToString() == "groan") cidx = Random.Range(0,10);
-			if(namae.ToString() == "hue") cidx = Random.Range(0,11);
-			if(namae.ToString() == "gag") {cidx = Random.Range(0,13);viewdistvol = 0.06f + viewdist/50;}
+			if(namae == "huk") cidx = Random.Range(1,5);
+			if(namae == "groan") cidx = Random.Range(0,10);
+			if(namae == "hue") cidx = Random.Range(0,11);
+			if(namae == "gag") {cidx = Random.Range(0,13);viewdistvol = 0.06f + viewdist/50;}
 			
 			sound = Resources.Load("sound/"+namae+cidx.ToString())  as AudioClip;
 			AudioSource.PlayClipAtPoint(sound,transform.position,viewdistvol);
