@@ -258,12 +258,12 @@ public class uicamera : UnityEngine.MonoBehaviour
 		
 		if(PlayerPrefs.HasKey("touchnumber"))	touchnumber = PlayerPrefs.GetInt("touchnumber");	else	touchnumber	 = 1;
 		
-		var e = 0; while(e < levelarray.Length) { {
+		for(var e = 0; e < levelarray.Length; e++) {
 			if(movepoint>levelarray[e]) {
 				level = e+1;
 				Debug.Log("level is : " + level);
 			}
-		}; e=e+1; }
+		}
 		PlayerPrefs.SetInt("level",level);
 		
 	}
@@ -438,22 +438,22 @@ public class uicamera : UnityEngine.MonoBehaviour
 		infoicon.alpha = 0;
 		infotext.alpha = 0;
 		
-		var j =0; while( j < menubtns.Length) { {
+		for(var j = 0; j < menubtns.Length; j++) {
 			menubtns[j].alpha = 1;
 			menubtns[j].buttonMode = true;
 			menubtns[j].addGameObjectEventListener(MouseEvent.MOUSE_DOWN, gameObject, "btnpress");
-		}; j++; }
+		}
 		figure.SendMessage("menucall",true);
 	}
 	
 	public virtual void menuclose(){
 		boolmenu = false;
 		
-		var j =0; while( j < menubtns.Length) { {
+		for(var j = 0; j < menubtns.Length; j++) {
 			menubtns[j].alpha = 0;
 			menubtns[j].buttonMode = false;
 			menubtns[j].removeGameObjectEventListener(MouseEvent.MOUSE_DOWN, gameObject, "btnpress");
-		}; j++; }
+		}
 		figure.SendMessage("menucall",false);
 	}
 	
@@ -613,16 +613,16 @@ public class uicamera : UnityEngine.MonoBehaviour
 		Debug.Log("SA : " + suitattack);
 		if(suitattack > 10 && !suitbug){
 			suitbug = true;
-			var sy = 0; while(sy < suitlist.Count ) { {
+			for(var sy = 0; sy < suitlist.Count; sy++) {
 				suitlist[sy].GetComponent<SkinnedMeshRenderer>().enabled = false;
-			}; sy++; }
+			}
 			bugon();
 		}
 		if(!suitbug){
 			if(suitnumber-1 <  suitlimit  ){
-				var su = 0; while(su < suitlist.Count ) { {
+				for(var su = 0; su < suitlist.Count; su++) {
 					suitlist[su].GetComponent<SkinnedMeshRenderer>().enabled = false;
-				}; su++; }
+				}
 				suitlist[num-1].GetComponent<SkinnedMeshRenderer>().enabled = true;
 				PlayerPrefs.SetInt("suitnumber",suitnumber);
 				btn_costume.getChildByName("bloc").alpha = 0;
@@ -766,7 +766,7 @@ public class uicamera : UnityEngine.MonoBehaviour
 				movetext.addGameObjectEventListener(CEvent.ENTER_FRAME, gameObject, "shot");
 				
 			}else{
-				var j = 0; while(j < levelarray.Length ) { {
+				for(var j = 0; j < levelarray.Length; j++) {
 					if(movepoint>levelarray[j]) {
 						level = j+1;
 						Debug.Log("level is : " + level);
@@ -778,7 +778,7 @@ public class uicamera : UnityEngine.MonoBehaviour
 						suitlimit = (int)(1 + Mathf.Floor((level)/(levelarray.Length /suittotal)));
 						motionlimit = (int)(1 + Mathf.Floor((level)/(levelarray.Length /motiontotal)));
 					}
-				}; j=j+1; }
+				}
 			}
 			
 		}
