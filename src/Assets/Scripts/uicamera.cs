@@ -179,9 +179,9 @@ public class uicamera : UnityEngine.MonoBehaviour
 		giftclip.alpha = 1;
 		giftclip.stop();
 		
-		hairlimit = (int)(1 + Mathf.Floor(level));
-		suitlimit = (int)(1 + Mathf.Floor(level/(levelarray.Length /suittotal)));
-		motionlimit = (int)(1 + Mathf.Floor(level/(levelarray.Length /motiontotal)));
+		hairlimit = 1 + level;
+		suitlimit = 1 + level/(levelarray.Length /suittotal);
+		motionlimit = 1 + level/(levelarray.Length /motiontotal);
 		
 		btn_motion.gotoAndStop(motionnumber+1);
 		btn_hair.gotoAndStop(hairnumber);
@@ -774,9 +774,9 @@ public class uicamera : UnityEngine.MonoBehaviour
 						PlayerPrefs.SetInt("movepoint",movepoint);
 						giftclip.gotoAndPlay(1);
 						clicksound("congra");
-						hairlimit = (int)(1 + Mathf.Floor(level));
-						suitlimit = (int)(1 + Mathf.Floor((level)/(levelarray.Length /suittotal)));
-						motionlimit = (int)(1 + Mathf.Floor((level)/(levelarray.Length /motiontotal)));
+						hairlimit = 1 + level;
+						suitlimit = 1 + level/(levelarray.Length /suittotal);
+						motionlimit = 1 + level/(levelarray.Length /motiontotal);
 					}
 				}
 			}
