@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using UnityScript.Lang;
 using pumpkin.display;
 using pumpkin.events;
 
@@ -689,7 +688,7 @@ public class uicamera : UnityEngine.MonoBehaviour
 				if(numbers > 1000000000){
 					su9m = new MovieClip("flash/menu.swf:number");
 					numberinit(su9m);
-					su9m.gotoAndStop(UnityBuiltins.parseInt(scorestr.Substring(0,1)));
+					su9m.gotoAndStop(int.Parse(scorestr.Substring(0,1)));
 					su9m.x = scorex + scoreterm * 0;
 					su9m.addGameObjectEventListener(CEvent.ENTER_FRAME, gameObject, "shot");			
 				}
@@ -697,7 +696,7 @@ public class uicamera : UnityEngine.MonoBehaviour
 				if(numbers > 100000000){
 					su8m = new MovieClip("flash/menu.swf:number");
 					numberinit(su8m);
-					su8m.gotoAndStop(UnityBuiltins.parseInt(scorestr.Substring(1,1)));
+					su8m.gotoAndStop(int.Parse(scorestr.Substring(1,1)));
 					su8m.x = scorex + scoreterm * 1;
 					su8m.addGameObjectEventListener(CEvent.ENTER_FRAME, gameObject, "shot");
 
@@ -705,7 +704,7 @@ public class uicamera : UnityEngine.MonoBehaviour
 				if(numbers > 10000000){
 					su7m = new MovieClip("flash/menu.swf:number");
 					numberinit(su7m);
-					su7m.gotoAndStop(UnityBuiltins.parseInt(scorestr.Substring(2,1)));
+					su7m.gotoAndStop(int.Parse(scorestr.Substring(2,1)));
 					su7m.x = scorex + scoreterm *2;
 					su7m.addGameObjectEventListener(CEvent.ENTER_FRAME, gameObject, "shot");
 
@@ -713,7 +712,7 @@ public class uicamera : UnityEngine.MonoBehaviour
 				if(numbers > 1000000){
 					su6m = new MovieClip("flash/menu.swf:number");
 					numberinit(su6m);
-					su6m.gotoAndStop(UnityBuiltins.parseInt(scorestr.Substring(3,1)));
+					su6m.gotoAndStop(int.Parse(scorestr.Substring(3,1)));
 					su6m.x = scorex + scoreterm * 3;
 					su6m.addGameObjectEventListener(CEvent.ENTER_FRAME, gameObject, "shot");
 
@@ -721,41 +720,41 @@ public class uicamera : UnityEngine.MonoBehaviour
 				if(numbers > 100000){
 					su5m = new MovieClip("flash/menu.swf:number");
 					numberinit(su5m);
-					su5m.gotoAndStop(UnityBuiltins.parseInt(scorestr.Substring(4,1)));
+					su5m.gotoAndStop(int.Parse(scorestr.Substring(4,1)));
 					su5m.x = scorex + scoreterm * 4;
 					su5m.addGameObjectEventListener(CEvent.ENTER_FRAME, gameObject, "shot");	
 				}
 				if(numbers > 10000){
 					su4m = new MovieClip("flash/menu.swf:number");
 					numberinit(su4m);
-					su4m.gotoAndStop(UnityBuiltins.parseInt(scorestr.Substring(5,1)));
+					su4m.gotoAndStop(int.Parse(scorestr.Substring(5,1)));
 					su4m.x = scorex + scoreterm * 5;
 					su4m.addGameObjectEventListener(CEvent.ENTER_FRAME, gameObject, "shot");
 				}
 				if(numbers > 1000){
 					su3m = new MovieClip("flash/menu.swf:number");
 					numberinit(su3m);
-					su3m.gotoAndStop(UnityBuiltins.parseInt(scorestr.Substring(6,1)));
+					su3m.gotoAndStop(int.Parse(scorestr.Substring(6,1)));
 					su3m.x = scorex + scoreterm * 6;
 					su3m.addGameObjectEventListener(CEvent.ENTER_FRAME, gameObject, "shot");
 				}
 				if(numbers > 100){
 					su2m = new MovieClip("flash/menu.swf:number");
 					numberinit(su2m);
-					su2m.gotoAndStop(UnityBuiltins.parseInt(scorestr.Substring(7,1)));
+					su2m.gotoAndStop(int.Parse(scorestr.Substring(7,1)));
 					su2m.x = scorex + scoreterm * 7;
 					su2m.addGameObjectEventListener(CEvent.ENTER_FRAME, gameObject, "shot");
 				}
 				
 				su1m = new MovieClip("flash/menu.swf:number");
 				numberinit(su1m);
-				su1m.gotoAndStop(UnityBuiltins.parseInt(scorestr.Substring(8,1)));
+				su1m.gotoAndStop(int.Parse(scorestr.Substring(8,1)));
 				su1m.x = scorex + scoreterm * 8;
 				su1m.addGameObjectEventListener(CEvent.ENTER_FRAME, gameObject, "shot");
 				
 				su0m = new MovieClip("flash/menu.swf:number");
 				numberinit(su0m);
-				su0m.gotoAndStop(UnityBuiltins.parseInt(scorestr.Substring(9,1)));
+				su0m.gotoAndStop(int.Parse(scorestr.Substring(9,1)));
 				su0m.x = scorex + scoreterm * 9;
 				su0m.addGameObjectEventListener(CEvent.ENTER_FRAME, gameObject, "shot");
 				
