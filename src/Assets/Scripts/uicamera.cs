@@ -362,14 +362,12 @@ public class uicamera : UnityEngine.MonoBehaviour
 			
 			if(Input.GetAxis("Fire3") > 0.5f)
 			{
-				float px = xpole*-1 + Input.mousePosition.x/xpitch;
 				Vector3 q = maincamera.transform.position;
-				q.x = px;
+				q.x = xpole*-1 + Input.mousePosition.x/xpitch;
 				maincamera.transform.position = q;
 				
-				float py = (-8.75f+(Input.mousePosition.y/ypitch))*-1;
 				Vector3 qy = maincamera.transform.position;
-				qy.y = py;
+				qy.y = (-8.75f+(Input.mousePosition.y/ypitch))*-1;
 				maincamera.transform.position = qy;
 			}
 			
@@ -394,15 +392,13 @@ public class uicamera : UnityEngine.MonoBehaviour
 			if(booldown && sunset.intensity > 0.1f) sunset.intensity = sunset.intensity - 0.01f;
 			
 			if(boolleft){
-				float pa = figure.transform.localEulerAngles.y +1;
 				Vector3 pb = figure.transform.localEulerAngles;
-				pb.y = pa;
+				pb.y = pb.y +1;
 				figure.transform.localEulerAngles = pb;
 			}
 			if(boolright){
-				float pc = figure.transform.localEulerAngles.y  -1;
 				Vector3 pd = figure.transform.localEulerAngles;
-				pd.y = pc;
+				pd.y = pd.y -1;
 				figure.transform.localEulerAngles = pd;
 			}
 			
@@ -579,9 +575,8 @@ public class uicamera : UnityEngine.MonoBehaviour
 	public virtual void setmotion(int num){
 		if(motionnumber <  motionlimit ){
 			figure.SendMessage("motionset",motionnumber);
-			var bk = Random.Range(-20,20);
 			Vector3 bj = figure.transform.eulerAngles;
-			bj.y =bk;
+			bj.y =Random.Range(-20,20);
 			figure.transform.eulerAngles = bj;
 			
 			
@@ -797,9 +792,8 @@ public class uicamera : UnityEngine.MonoBehaviour
 	}
 	
 	public virtual void shot(CEvent e){
-		var ctr = (e.currentTarget as MovieClip).colorTransform.r -0.05f;
 		Color ctm = (e.currentTarget as MovieClip).colorTransform;
-		ctm.r = ctr;
+		ctm.r = ctm.r -0.05f;
 		(e.currentTarget as MovieClip).colorTransform = ctm;
 		if((e.currentTarget as MovieClip).colorTransform.r <0.1f) {
 			stage.removeChild(e.currentTarget as MovieClip);
