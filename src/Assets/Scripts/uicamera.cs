@@ -478,8 +478,7 @@ public class uicamera : UnityEngine.MonoBehaviour
 			}
 			Application.Quit();
 		}
-		var namae = fname;
-		Debug.Log("Click menu fname = "+namae);
+		Debug.Log("Click menu fname = "+fname);
 		if(fname == "btn_follow"){
 			if(!eyefollowio){
 				figure.SendMessage("eyefollowio",true);
