@@ -799,8 +799,8 @@ public class uicamera : UnityEngine.MonoBehaviour
 		}
 	}
 	
-	public virtual void addpoint(int nan){
-		movepoint = movepoint+ nan;
+	public virtual void addpoint(int points){
+		movepoint = movepoint+ points;
 		PlayerPrefs.SetInt("movepoint",movepoint);
 
 		if(motionnumber>6){
