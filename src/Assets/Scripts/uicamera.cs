@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using pumpkin.display;
 using pumpkin.events;
 
-[System.Serializable]
 public class uicamera : UnityEngine.MonoBehaviour
 {
 	private Stage stage;
